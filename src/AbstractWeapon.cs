@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class AbstractWeapon : MonoBehaviour 
+{
+	public float range;
+	public AudioClip sound;
+}
