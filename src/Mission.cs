@@ -4,7 +4,8 @@ public class Mission : MonoBehaviour {
 
 	#region Constructors
 	public enum MissionType {
-		Regular, FreePlay, Boss
+		Regular, FreePlay, Boss,
+		Tasks = Regular
 	}
 	
 	public bool isLocked = true;

@@ -4,7 +4,9 @@ public enum ScoringObjectType
 {
 	Egg,
 	Gastaroid,
-	Larva
+	Larva,
+	Boss1,
+	Boss2
 }
 
 [RequireComponent(typeof(Collider))]
