@@ -27,6 +27,10 @@ namespace UnityEngine
 		/// <summary>Forgets every object, builder and timer, as a fresh start of the program.</summary>
 		public static void Reset()
 		{
+			foreach (GameObject go in objects.ToArray())
+			{
+				if (go.transform.parent == null) DestroyNow(go);
+			}
 			objects.Clear();
 			behaviours.Clear();
 			coroutines.Clear();
