@@ -95,7 +95,7 @@ public static class Levels
 	// Level 0: boot
 	//--------------------------------------------------------------------------------
 
-	static void Boot()
+	public static void Boot()
 	{
 		GameObject go = Obj("GameRoot");
 		GameRoot root = go.AddComponent<GameRoot>();

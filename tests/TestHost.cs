@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -41,7 +42,7 @@ public class TestHost : IDisposable
 		return Capture(() => { foreach (string line in lines) Host.Run(line); });
 	}
 
-	static string Capture(Action action)
+	public static string Capture(Action action)
 	{
 		StringWriter output = new StringWriter();
 		TextWriter console = Console.Out;
@@ -56,6 +57,17 @@ public class TestHost : IDisposable
 	{
 		string mode = map.StartsWith("FreePlay") ? "FreePlayButton" : "MissionsButton";
 		return Run("wait 4", "click PlayButton", "click " + character + "Button", "click " + mode, "click " + map + "Button", "send Menu OnLoadingLabelShown", "wait 1");
+	}
+
+	/// <summary>The active objects named so, as the screen shows them.</summary>
+	public static List<GameObject> Objects(string name)
+	{
+		List<GameObject> found = new List<GameObject>();
+		foreach (GameObject go in Engine.sceneObjects)
+		{
+			if (go.name == name && go.activeInHierarchy) found.Add(go);
+		}
+		return found;
 	}
 
 	public void Dispose()
