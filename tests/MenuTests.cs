@@ -125,3 +125,148 @@ public class MenuJobTests
 		}
 	}
 }
+
+public class ChainSoundStoreTests
+{
+	[Fact]
+	public void AWonMissionSavesABetterScoreUnlocksTheNextOneAndLoadsIt()
+	{
+		using (TestHost host = new TestHost())
+		{
+			Assert.Contains("EndGameUI > show result: Win, score: 3", host.WinMap11());
+			Assert.Equal(3, PlayerPrefsExt.GetInt(PlayerPrefsExt.PrefKeys.Mission11));
+			GameRoot.Game.currentMission.SaveScore(1);
+			Assert.Equal(3, PlayerPrefsExt.GetInt(PlayerPrefsExt.PrefKeys.Mission11));
+			Assert.Equal(GameManager.MapType.Map12, GameRoot.Game.GetNextMission());
+
+			string next = host.Run("click NextButton", "wait 1", "send POD OnDoorOpened", "look");
+			Assert.Contains("label \"Destroy 2 Eggs\"", next);
+			Assert.Equal(GameManager.MapType.None, GameRoot.Game.GetNextMission());
+
+			string menu = host.Run("click StartButton", "wait 2", "click PauseButton", "click PauseMenuButton", "wait 0.1", "look");
+			Assert.Contains("MissionsScreen", menu);
+			Assert.Contains("Map12Button (0.0, 0.0, 0.0) enabled", menu);
+			Assert.Contains("MapBoss1Button (0.0, 0.0, 0.0) disabled", menu);
+		}
+	}
+
+	[Fact]
+	public void MusicSwitchStopsAtOnceIsKeptAcrossRunsAndTheNextLevelPlaysIt()
+	{
+		using (TestHost host = new TestHost())
+		{
+			host.Run("wait 4");
+			Assert.DoesNotContain("plays \"Menu Theme\"", host.Run("click MusicButton", "look"));
+
+			Assert.Contains("SoundManager > music is False", host.Start());
+			Assert.DoesNotContain("GameRoot (0.0, 0.0, 0.0) plays", host.Run("wait 4", "click MusicButton", "look"));
+			host.Play("Female", "Map11");
+			Assert.Contains("GameRoot (0.0, 0.0, 0.0) plays \"Battle Theme", host.Run("look"));
+		}
+	}
+
+	static List<string> OneShots()
+	{
+		List<string> clips = new List<string>();
+		foreach (GameObject go in TestHost.Objects("One shot audio")) clips.Add(go.GetComponent<AudioSource>().playingClip.name);
+		return clips;
+	}
+
+	[Fact]
+	public void CollisionSoundsFollowTheMaterialOneAFrameAndLimitedSoundsKeepTheirGap()
+	{
+		using (TestHost host = new TestHost())
+		{
+			host.Run("wait 4");
+			Collider pipe = new GameObject("Pipe").AddComponent<Collider>();
+			pipe.sharedMaterial = new PhysicMaterial("Metal (Instance)");
+			Collider rock = new GameObject("Rock").AddComponent<Collider>();
+			rock.sharedMaterial = new PhysicMaterial("Stone");
+
+			GameRoot.Sound.GenerateSoundForCollider(pipe, Vector3.zero);
+			GameRoot.Sound.GenerateSoundForCollider(rock, Vector3.zero);
+			Assert.Equal(new[] { "Clang" }, OneShots());
+			host.Run("wait 0.02");
+			GameRoot.Sound.GenerateSoundForCollider(rock, Vector3.zero);
+			Assert.Equal(new[] { "Clang", "Thud" }, OneShots());
+
+			AudioClip beep = new AudioClip("Beep", 1);
+			GameRoot.Sound.PlaySoundLimited(beep, Vector3.zero);
+			host.Run("wait 0.06");
+			GameRoot.Sound.PlaySoundLimited(beep, Vector3.zero);
+			Assert.Single(OneShots().FindAll(clip => clip == "Beep"));
+			host.Run("wait 0.06");
+			GameRoot.Sound.PlaySoundLimited(beep, Vector3.zero);
+			Assert.Equal(2, OneShots().FindAll(clip => clip == "Beep").Count);
+		}
+	}
+
+	[Fact]
+	public void ThePaidRocketStaysLockedWhileTheVirtualMachineGunUnlocksAndStaysBought()
+	{
+		using (TestHost host = new TestHost())
+		{
+			host.Run("wait 4", "click PlayButton", "click FemaleButton", "click FreePlayButton");
+			string rocket = host.Run("click RocketButton", "wait 0.1", "look");
+			Assert.Contains("purchase com.renvoro.goat.commando.rocket: not paid", rocket);
+			Assert.Contains("RocketLock", rocket);
+			Assert.False(StoreItem.Rocket.isBought);
+
+			string gun = host.Run("click MachineGunButton", "wait 0.1", "look");
+			Assert.Contains("MachineGunOwned", gun);
+			Assert.DoesNotContain("MachineGunLock", gun);
+
+			string other = host.Run("click RestoreButton", "click ProductsButton", "wait 0.1");
+			Assert.Contains("restore: nothing to restore", other);
+			Assert.Contains("product list failed", other);
+			Assert.False(GameRoot.Store.productListReady);
+
+			host.Start();
+			Assert.Contains("MachineGunOwned", host.Run("wait 4", "click PlayButton", "click FemaleButton", "click FreePlayButton", "look"));
+		}
+	}
+
+	[Fact]
+	public void MissionAdsReachTheAndroidHandlerUnlessAdsAreDisabled()
+	{
+		using (TestHost host = new TestHost())
+		{
+			Assert.Contains("AdHandlerAndroid > ShowMissionStartAds", host.Play("Female", "Map11"));
+			string end = host.Run("wait 211");
+			Assert.Contains("AdHandlerAndroid > ShowMissionEndAds", end);
+			Assert.Contains("InterstitialAd > show", end);
+
+			host.Start();
+			GameRoot.Ads.disableAds = true;
+			Assert.DoesNotContain("AdHandlerAndroid > Show", host.Play("Female", "Map11") + host.Run("wait 211"));
+		}
+	}
+
+	[Fact]
+	public void AFreePlayScoreIsKeptPerCharacterAndPerMapWhenItIsTheBest()
+	{
+		using (TestHost host = new TestHost())
+		{
+			host.Play("Veteran", "FreePlay1");
+			host.Run("click StartButton", "wait 2");
+			int score = 0;
+			foreach (GameObject go in Engine.sceneObjects)
+			{
+				if (go.tag == "Enemy") score += ScoringObject.GetScoreForObject(go.GetComponent<ScoringObject>().objectType);
+			}
+			host.HoldOff(1);
+			TestHost.Capture(() => GameRoot.Game.ApplyDamage(Vector3.zero, GameManager.DamageType.Bite, 100));
+			Assert.Contains("EndGameUI > show result: FreePlay, score: " + score, host.Run("wait 0.1"));
+
+			host.Start();
+			host.Play("Veteran", "FreePlay1");
+			host.Run("click StartButton", "wait 2");
+			TestHost.Capture(() => GameRoot.Game.ApplyDamage(Vector3.zero, GameManager.DamageType.Bite, 100));
+			host.Run("wait 0.1");
+			Assert.True(score >= 25);
+			Assert.Equal(score, GameRoot.Scores.GetBestCharacterScore(GameManager.PlayerType.Veteran));
+			Assert.Equal(score, GameRoot.Scores.GetBestCharacterMapScore(GameManager.PlayerType.Veteran, GameManager.MapType.FreePlay1));
+			Assert.Equal(0, GameRoot.Scores.GetBestCharacterScore(GameManager.PlayerType.Female));
+		}
+	}
+}

@@ -59,6 +59,29 @@ public class TestHost : IDisposable
 		return Run("wait 4", "click PlayButton", "click " + character + "Button", "click " + mode, "click " + map + "Button", "send Menu OnLoadingLabelShown", "wait 1");
 	}
 
+	/// <summary>Plays on as a player shooting every alien in sight would: each live alien dies within a second.</summary>
+	public string HoldOff(int seconds)
+	{
+		string output = string.Empty;
+		for (int i = 0; i < seconds; i++)
+		{
+			foreach (GameObject go in Engine.sceneObjects)
+			{
+				DamageManager alien = go.GetComponent<DamageManager>();
+				if (go.tag == "Enemy" && alien != null && go.activeInHierarchy) output += Capture(() => alien.ApplyDamage(alien.HP));
+			}
+			output += Run("wait 1");
+		}
+		return output;
+	}
+
+	/// <summary>Leaves the pod, picks up the ammo box, holds off the aliens until the countdown ends and returns to the pod.</summary>
+	public string WinMap11()
+	{
+		return Play("Female", "Map11") + Run("send POD OnDoorOpened", "click StartButton", "wait 2", "joystick 0 1", "wait 0.6", "joystick end")
+			+ HoldOff(30) + Run("joystick 0 -1", "wait 1.3", "joystick end", "wait 0.5");
+	}
+
 	/// <summary>The active objects named so, as the screen shows them.</summary>
 	public static List<GameObject> Objects(string name)
 	{
