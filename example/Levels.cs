@@ -251,6 +251,7 @@ public static class Levels
 
 		game.hudScreen = Obj("HUD");
 		Button("PauseButton", game.hudScreen, game.OnPauseGame);
+		game.hudScreen.SetActive(false);
 		game.pauseScreen = Obj("PauseScreen");
 		Button("ContinueButton", game.pauseScreen, game.OnContinueGame);
 		Button("PauseRestartButton", game.pauseScreen, game.OnRestartLevel);
@@ -341,7 +342,7 @@ public static class Levels
 		GameObject go = Obj(type.ToString());
 		go.tag = "Player";
 		Animation animation = go.AddComponent<Animation>();
-		go.AddComponent<Rigidbody>();
+		go.AddComponent<Rigidbody>().mass = 5;
 		go.AddComponent<Collider>();
 		WeaponLauncher launcher = go.AddComponent<WeaponLauncher>();
 
@@ -351,7 +352,7 @@ public static class Levels
 
 		AlienPlayerController controller = go.AddComponent<AlienPlayerController>();
 		controller.launcher = launcher;
-		controller.jumpSpeed = 25;
+		controller.jumpSpeed = 100;
 		controller.animations = new[]
 		{
 			State(AlienPlayerController.BehaviourPattern.Idle, Clip(animation, "Idle", 2, true), Sound("Breathing", 3), true),
@@ -507,7 +508,7 @@ public static class Levels
 		}
 
 		elements.Add(Pickup("AmmoBox", GameManager.SpoilType.Ammo, 0, 10));
-		elements.Add(Pickup("HealthKit", GameManager.SpoilType.HP, -5, 8));
+		elements.Add(Pickup("HealthKit", GameManager.SpoilType.HP, -5, 10));
 
 		GameObject dude = Obj("Dude", null, 8, 0, 2);
 		Dude waving = dude.AddComponent<Dude>();

@@ -31,7 +31,7 @@ public class UIButton : UIWidget
 	}
 }
 
-/// <summary>Moves its object between from and to over duration seconds.</summary>
+/// <summary>Moves its object between from and to over duration seconds of real time, paused or not.</summary>
 public class TweenPosition : MonoBehaviour
 {
 	public Vector3 from;
@@ -46,7 +46,7 @@ public class TweenPosition : MonoBehaviour
 	void Update()
 	{
 		if (direction == 0) return;
-		factor = Mathf.Clamp01(factor + direction * Time.deltaTime / duration);
+		factor = Mathf.Clamp01(factor + direction * Time.unscaledDeltaTime / duration);
 		transform.localPosition = Vector3.Lerp(from, to, factor);
 		if (factor == 0 || factor == 1) direction = 0;
 	}

@@ -23,7 +23,7 @@ public class WeaponLauncher : MonoBehaviour
 			DamageManager dm = go.GetComponent<DamageManager>();
 			if (dm == null || dm.HP <= 0 || !go.activeInHierarchy) continue;
 			Vector3 to = go.transform.position - transform.position;
-			if (to.magnitude <= best && Vector3.Dot(to.normalized, transform.forward) > 0.5f)
+			if (to.magnitude <= best && Vector3.Dot(to.normalized, transform.forward) > 0.9f)
 			{
 				best = to.magnitude;
 				target = dm;
