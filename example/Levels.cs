@@ -324,7 +324,7 @@ public static class Levels
 		else
 		{
 			WaveSpawner waves = Spawner<WaveSpawner>("WaveSpawner", new[] { larva, gastaroid }, spawnEffect, despawnEffect, 20);
-			waves.waveTimeout = 60;
+			waves.waveTimeout = 20;
 			waves.waveDelayTimeout = 5;
 			waves.newWaveSound = Sound("New Wave", 2);
 			waveInfo.waveSpawner = waves;
@@ -519,7 +519,7 @@ public static class Levels
 		Set(waving, "waveChance", 0.01f);
 		elements.Add(dude);
 
-		GameObject crate = Obj("Crate", null, 3, 0, 4);
+		GameObject crate = Obj("Crate", null, 3, 0, 6);
 		crate.AddComponent<Collider>();
 		crate.AddComponent<PlayerSound>().clips = new[] { Sound("Crate Bump", 0.5f) };
 		elements.Add(crate);
