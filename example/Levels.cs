@@ -490,7 +490,7 @@ public static class Levels
 		}
 
 		GameObject shell = Obj("EggShell");
-		shell.AddComponent<Rigidbody>();
+		shell.AddComponent<Rigidbody>().velocity = new Vector3(0, 6, 0);
 		shell.AddComponent<DespawnOnIdle>().despawnTimeout = 2;
 		Engine.Prefab(shell);
 		for (int i = 0; i < 2; i++)
