@@ -5,7 +5,6 @@ using UnityEngine;
 
 public class UIWidget : MonoBehaviour
 {
-	public float alpha = 1;
 }
 
 public class UILabel : UIWidget

@@ -9,7 +9,6 @@ namespace Prime31
 	{
 		public static event Action<string> OnPurchaseSuccess;
 		public static event Action OnProductListReady;
-		public static event Action<string> OnProductListFailedWithError;
 		public static event Action OnProductListFailed;
 
 		public static void productsLoadedSuccessEvent()
@@ -20,7 +19,6 @@ namespace Prime31
 		public static void productsLoadingFailureEvent(string error)
 		{
 			Debug.Log("StoreKitManager > product list failed: " + error);
-			if (OnProductListFailedWithError != null) OnProductListFailedWithError(error);
 			if (OnProductListFailed != null) OnProductListFailed();
 		}
 	}

@@ -94,7 +94,7 @@ namespace UnityEngine
 						b.awoken = true;
 						Call(b, "Awake");
 					}
-					bool on = active && b.enabled && go.activeInHierarchy;
+					bool on = active && b.enabled;
 					if (on && !b.enabledCalled)
 					{
 						b.enabledCalled = true;
@@ -147,7 +147,7 @@ namespace UnityEngine
 			{
 				object result = m.Invoke(c, callArgs);
 				IEnumerator routine = result as IEnumerator;
-				if (routine != null && name != "OnDisable") StartCoroutine((MonoBehaviour)c, routine);
+				if (routine != null) StartCoroutine((MonoBehaviour)c, routine);
 			}
 			catch (TargetInvocationException e)
 			{

@@ -62,7 +62,6 @@ namespace UnityEngine
 
 		public bool isPlaying { get { return playing != null && enabled; } }
 		public bool IsPlaying(string name) { return isPlaying && playing.name == name; }
-		public string playingClip { get { return isPlaying ? playing.name : null; } }
 
 		public bool Play(string name, PlayMode mode = PlayMode.StopSameLayer)
 		{
@@ -108,7 +107,6 @@ namespace UnityEngine
 		public AudioClip clip;
 		public bool loop;
 		public bool playOnAwake;
-		public float volume = 1;
 		[System.NonSerialized] float clipTime = -1;
 		[System.NonSerialized] List<KeyValuePair<AudioClip, float>> oneShots = new List<KeyValuePair<AudioClip, float>>();
 
@@ -166,7 +164,6 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		public Color color = Color.white;
 		public Material(string name) { this.name = name; }
 	}
 
@@ -183,7 +180,6 @@ namespace UnityEngine
 	public class Light : Behaviour
 	{
 		public Color color = Color.white;
-		public float intensity = 1;
 	}
 
 	public static class RenderSettings

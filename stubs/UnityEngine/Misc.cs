@@ -159,7 +159,6 @@ namespace UnityEngine
 			public string userName { get { return string.Empty; } }
 			public string id { get { return string.Empty; } }
 			public bool underage { get { return false; } }
-			public bool authenticated { get { return false; } }
 			public void Authenticate(Action<bool> callback) { Debug.Log("Social > sign-in service not available"); callback(false); }
 		}
 
@@ -176,13 +175,10 @@ namespace UnityEngine.SocialPlatforms
 		string userName { get; }
 		string id { get; }
 		bool underage { get; }
-		bool authenticated { get; }
 		void Authenticate(Action<bool> callback);
 	}
 
 	public interface IScore
 	{
-		string leaderboardID { get; }
-		long value { get; }
 	}
 }

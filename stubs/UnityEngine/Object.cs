@@ -188,7 +188,6 @@ namespace UnityEngine
 
 		public Vector3 localPosition;
 		public Quaternion localRotation = Quaternion.identity;
-		public Vector3 localScale = Vector3.one;
 
 		/// <summary>Setting the parent keeps the world position and rotation.</summary>
 		public Transform parent

@@ -122,7 +122,6 @@ namespace UnityEngine
 		public float groundFriction = 5;
 		public RigidbodyConstraints constraints;
 
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
