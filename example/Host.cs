@@ -67,7 +67,7 @@ public static class Host
 			default: Console.WriteLine("unknown command: " + words[0]); break;
 			}
 		}
-		catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
+		catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException || e is InvalidCastException)
 		{
 			Console.WriteLine("usage: wait S | look | click NAME | send NAME METHOD [ARG] | joystick X Y | joystick end | button down|up NAME | mouse down|move|up X Y");
 		}
