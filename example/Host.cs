@@ -117,20 +117,17 @@ public static class Host
 		if (go == null) return;
 		foreach (Component c in go.GetComponents(typeof(Component)))
 		{
-			for (Type t = c.GetType(); t != null; t = t.BaseType)
+			MethodInfo m = Engine.FindMethod(c.GetType(), method);
+			if (m == null) continue;
+			ParameterInfo[] ps = m.GetParameters();
+			object value = null;
+			if (ps.Length == 1)
 			{
-				MethodInfo m = t.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (m == null) continue;
-				ParameterInfo[] ps = m.GetParameters();
-				object value = null;
-				if (ps.Length == 1)
-				{
-					Type type = ps[0].ParameterType;
-					value = type.IsEnum ? Enum.Parse(type, arg) : Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
-				}
-				Engine.Call(c, method, value);
-				return;
+				Type type = ps[0].ParameterType;
+				value = type.IsEnum ? Enum.Parse(type, arg) : Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
 			}
+			Engine.Call(c, method, value);
+			return;
 		}
 		Console.WriteLine(name + " has no method " + method);
 	}

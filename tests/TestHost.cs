@@ -85,10 +85,15 @@ public class TestHost : IDisposable
 	/// <summary>The active objects named so, as the screen shows them.</summary>
 	public static List<GameObject> Objects(string name)
 	{
+		return Objects(go => go.name == name);
+	}
+
+	public static List<GameObject> Objects(Predicate<GameObject> match)
+	{
 		List<GameObject> found = new List<GameObject>();
 		foreach (GameObject go in Engine.sceneObjects)
 		{
-			if (go.name == name && go.activeInHierarchy) found.Add(go);
+			if (match(go) && go.activeInHierarchy) found.Add(go);
 		}
 		return found;
 	}

@@ -25,12 +25,7 @@ public class WorldTests
 
 	static List<GameObject> Tagged(string tag)
 	{
-		List<GameObject> found = new List<GameObject>();
-		foreach (GameObject go in Engine.sceneObjects)
-		{
-			if (go.tag == tag && go.activeInHierarchy) found.Add(go);
-		}
-		return found;
+		return TestHost.Objects(go => go.tag == tag);
 	}
 
 	static T Field<T>(ZombieSpawner spawner, string name)

@@ -121,7 +121,8 @@ namespace UnityEngine
 		// Messages
 		//--------------------------------------------------------------------------------
 
-		static MethodInfo FindMethod(Type type, string name)
+		/// <summary>The message method of that name with at most one parameter, on the most derived class that has it.</summary>
+		public static MethodInfo FindMethod(Type type, string name)
 		{
 			string key = type.FullName + ":" + name;
 			MethodInfo found;
