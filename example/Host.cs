@@ -48,13 +48,13 @@ public static class Host
 			case "click": Click(line.Substring(6).Trim()); break;
 			case "send": Send(words[1], words[2], words.Length > 3 ? string.Join(" ", words, 3, words.Length - 3) : null); break;
 			case "joystick":
-				if (!OnScreen("Joystick")) break;
+				if (OnScreen("Joystick") == null) break;
 				if (words[1] == "end") EasyJoystick.MoveEnd();
 				else EasyJoystick.Move(new Vector2(Number(words[1]), Number(words[2])));
 				break;
 			case "button":
 				string name = string.Join(" ", words, 2, words.Length - 2);
-				if (!OnScreen(name)) break;
+				if (OnScreen(name) == null) break;
 				if (words[1] == "down") EasyButton.Down(name);
 				else EasyButton.Up(name);
 				break;
@@ -86,21 +86,18 @@ public static class Host
 		return inactive;
 	}
 
-	static bool OnScreen(string name)
+	/// <summary>The active object of that name, or null with a line saying it is not on screen.</summary>
+	static GameObject OnScreen(string name)
 	{
 		GameObject go = GameObject.Find(name);
 		if (go == null) Console.WriteLine(name + " is not on screen");
-		return go != null;
+		return go;
 	}
 
 	static void Click(string name)
 	{
-		GameObject go = GameObject.Find(name);
-		if (go == null)
-		{
-			Console.WriteLine(name + " is not on screen");
-			return;
-		}
+		GameObject go = OnScreen(name);
+		if (go == null) return;
 		UIButton button = go.GetComponent<UIButton>();
 		if (button != null && !button.isEnabled)
 		{

@@ -19,7 +19,7 @@ namespace UnityEngine
 		static bool building;
 		static int pendingLevel = -1;
 
-		public static int frameCount { get; private set; }
+		static int frameCount;
 
 		/// <summary>Every live object of the level, kept ones included, in creation order.</summary>
 		public static IEnumerable<GameObject> sceneObjects { get { return objects.ToArray(); } }
@@ -103,7 +103,7 @@ namespace UnityEngine
 					else if (!on && b.enabledCalled)
 					{
 						b.enabledCalled = false;
-						if (!go.activeInHierarchy) StopCoroutines(b as MonoBehaviour);
+						if (!active) StopCoroutines(b as MonoBehaviour);
 						Call(b, "OnDisable");
 					}
 				}
@@ -378,7 +378,6 @@ namespace UnityEngine
 				{
 					if (c is Transform) continue;
 					CopyFields(c, map[c], map);
-					((Component)map[c]).OnCloned();
 					Added((Component)map[c]);
 				}
 			}

@@ -33,8 +33,8 @@ namespace UnityEngine
 	public class Animation : Behaviour
 	{
 		public List<AnimationClip> clips = new List<AnimationClip>();
-		[System.NonSerialized] Dictionary<string, AnimationState> states;
-		[System.NonSerialized] AnimationState playing;
+		Dictionary<string, AnimationState> states;
+		AnimationState playing;
 
 		Dictionary<string, AnimationState> States
 		{
@@ -107,8 +107,8 @@ namespace UnityEngine
 		public AudioClip clip;
 		public bool loop;
 		public bool playOnAwake;
-		[System.NonSerialized] float clipTime = -1;
-		[System.NonSerialized] List<KeyValuePair<AudioClip, float>> oneShots = new List<KeyValuePair<AudioClip, float>>();
+		float clipTime = -1;
+		List<KeyValuePair<AudioClip, float>> oneShots = new List<KeyValuePair<AudioClip, float>>();
 
 		public bool isPlaying { get { return clipTime >= 0 || oneShots.Count > 0; } }
 
@@ -158,8 +158,6 @@ namespace UnityEngine
 				else oneShots[i] = new KeyValuePair<AudioClip, float>(oneShots[i].Key, t);
 			}
 		}
-
-		internal override void OnCloned() { oneShots = new List<KeyValuePair<AudioClip, float>>(); clipTime = -1; }
 	}
 
 	public class Material : Object

@@ -153,9 +153,6 @@ namespace UnityEngine
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public T GetComponentInChildren<T>() where T : Component { return gameObject.GetComponentInChildren<T>(); }
 		public void SendMessage(string methodName, object value = null) { gameObject.SendMessage(methodName, value); }
-
-		/// <summary>Called on the copy made by Instantiate, after its fields are set.</summary>
-		internal virtual void OnCloned() { }
 	}
 
 	public class Behaviour : Component
