@@ -94,8 +94,10 @@ public static class Host
 		return go;
 	}
 
+	/// <summary>Lets one frame pass, so a screen opened just before has started, then clicks as a tap would.</summary>
 	static void Click(string name)
 	{
+		Engine.Frame(FrameTime);
 		GameObject go = OnScreen(name);
 		if (go == null) return;
 		UIButton button = go.GetComponent<UIButton>();

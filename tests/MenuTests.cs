@@ -112,7 +112,10 @@ public class MenuJobTests
 	{
 		using (TestHost host = new TestHost())
 		{
-			Assert.Contains("LoadingScreen", host.Run("wait 4", "click PlayButton", "click MaleButton", "click MissionsButton", "click Map11Button", "look"));
+			string locked = host.Run("wait 4", "click PlayButton", "click MaleButton", "click MissionsButton", "click MapBoss1Button", "look");
+			Assert.Contains("MapBoss1Button is disabled", locked);
+			Assert.DoesNotContain("LoadingScreen", locked);
+			Assert.Contains("LoadingScreen", host.Run("click Map11Button", "look"));
 			string task = host.Run("send Menu OnLoadingLabelShown", "wait 1", "look");
 			Assert.Contains("level 2, state GameState", task);
 			Assert.Contains("Male(Clone)", task);

@@ -82,7 +82,7 @@ public class MissionTests
 		using (TestHost host = new TestHost())
 		{
 			host.Play("Female", "Map11");
-			Random.seed = 1;
+			Random.seed = 2;
 			host.Run("send POD OnDoorOpened", "click StartButton", "wait 2");
 
 			Vector3 start = player.transform.position;
