@@ -30,7 +30,7 @@ public static class Levels
 		return go;
 	}
 
-	static AudioClip Sound(string name, float length = 1) { return new AudioClip(name, length); }
+	static AudioClip Sound(string name, float length) { return new AudioClip(name, length); }
 
 	static AnimationClip Clip(Animation animation, string name, float length, bool loop = false)
 	{
@@ -124,8 +124,7 @@ public static class Levels
 				linkedPrefKey = (PlayerPrefsExt.PrefKeys)Enum.Parse(typeof(PlayerPrefsExt.PrefKeys), type + "High"),
 				missionScores = new[]
 				{
-					new LeaderboardManager.MissionHighscoreBinding { mapType = GameManager.MapType.FreePlay1, prefKey = (PlayerPrefsExt.PrefKeys)Enum.Parse(typeof(PlayerPrefsExt.PrefKeys), type + "Free1") },
-					new LeaderboardManager.MissionHighscoreBinding { mapType = GameManager.MapType.FreePlay2, prefKey = (PlayerPrefsExt.PrefKeys)Enum.Parse(typeof(PlayerPrefsExt.PrefKeys), type + "Free2") }
+					new LeaderboardManager.MissionHighscoreBinding { mapType = GameManager.MapType.FreePlay1, prefKey = (PlayerPrefsExt.PrefKeys)Enum.Parse(typeof(PlayerPrefsExt.PrefKeys), type + "Free1") }
 				}
 			});
 		}
@@ -218,7 +217,6 @@ public static class Levels
 		unlock.unlockingStoreItem = item;
 		unlock.showWhenLocked = new[] { Obj(name.Replace("Button", "Lock"), button.gameObject) };
 		unlock.showWhenUnlocked = new[] { Obj(name.Replace("Button", "Owned"), button.gameObject) };
-		unlock.fadeOutWhenLocked = new UIWidget[0];
 		return button;
 	}
 
@@ -247,7 +245,6 @@ public static class Levels
 			players.Add(new GameState.PlayerBinding { playerType = type, prefab = PlayerPrefab(type) });
 		}
 		game.playerPrefabs = players.ToArray();
-		game.effects = new GameState.EffectBinding[0];
 
 		game.hudScreen = Obj("HUD");
 		Button("PauseButton", game.hudScreen, game.OnPauseGame);
@@ -297,9 +294,6 @@ public static class Levels
 		Button("NextButton", popup, game.OnLoadNextMission);
 		popup.SetActive(false);
 
-		GameObject sky = Obj("Sky");
-		GameObjectRotator skyRotator = sky.AddComponent<GameObjectRotator>();
-		skyRotator.axis = Vector3.up;
 		game.skies = new[]
 		{
 			new GameState.SkySetup { skyBoxMaterial = new Material("Sky Day"), fogColor = Color.white, ambientLight = Color.white, linearFogStart = 30, linearFogEnd = 120, musicTracks = new[] { 1, 2 } },
@@ -408,7 +402,6 @@ public static class Levels
 		ai.hitAnimation = Clip(animation, name + " Hit", 0.3f);
 		ai.deathAnimation = Clip(animation, name + " Death", 1);
 		ai.weapon = weapon;
-		ai.damageType = damageType;
 		ai.walkSpeed = speed;
 		ai.playerSenseDistance = 20;
 		ai.attackDistance = attackDistance;
@@ -512,7 +505,7 @@ public static class Levels
 
 		GameObject dude = Obj("Dude", null, 8, 0, 2);
 		Dude waving = dude.AddComponent<Dude>();
-		Obj("DudeBody", dude, 8, 0, 2).AddComponent<Renderer>().material = new Material("Default");
+		Obj("DudeBody", dude, 8, 0, 2).AddComponent<Renderer>();
 		Set(waving, "controller", dude.AddComponent<Animator>());
 		Set(waving, "materials", new[] { new Material("Shirt Red"), new Material("Shirt Blue"), new Material("Shirt Green") });
 		Set(waving, "sounds", new[] { Sound("Hey", 1), Sound("Over Here", 1.5f) });
@@ -590,7 +583,6 @@ public static class Levels
 
 		QueenAI queen = go.AddComponent<QueenAI>();
 		queen.idleAnimation = Clip(animation, "Queen Idle", 2, true);
-		queen.walkAnimation = Clip(animation, "Queen Walk", 1.5f, true);
 		queen.hitAnimation = Clip(animation, "Queen Hit", 0.5f);
 		queen.deathAnimation = Clip(animation, "Queen Death", 2);
 		queen.attacks = new[]

@@ -355,7 +355,6 @@ namespace UnityEngine
 			{
 				GameObject copy = new GameObject(s == source ? s.name + "(Clone)" : s.name);
 				copy.tag = s.tag;
-				copy.layer = s.layer;
 				if (!s.activeSelf) copy.SetActive(false);
 				map[s] = copy;
 				map[s.transform] = copy.transform;

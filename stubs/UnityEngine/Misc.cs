@@ -106,15 +106,14 @@ namespace UnityEngine
 	public static class Input
 	{
 		public static Vector3 mousePosition;
-		static bool mouseHeld, mouseDown, mouseUp;
+		static bool mouseDown, mouseUp;
 
-		public static void PressMouse(Vector3 position) { mousePosition = position; mouseHeld = mouseDown = true; }
-		public static void ReleaseMouse(Vector3 position) { mousePosition = position; mouseHeld = false; mouseUp = true; }
+		public static void PressMouse(Vector3 position) { mousePosition = position; mouseDown = true; }
+		public static void ReleaseMouse(Vector3 position) { mousePosition = position; mouseUp = true; }
 		internal static void EndFrame() { mouseDown = mouseUp = false; }
 
 		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
-		public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
 		public static float GetAxis(string axisName) { return 0; }
 		public static bool GetButton(string buttonName) { return false; }
 		public static bool GetButtonDown(string buttonName) { return false; }

@@ -38,10 +38,8 @@ namespace UnityEngine
 		bool _active = true;
 
 		public string tag = "Untagged";
-		public int layer;
 		public Transform transform { get; private set; }
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -147,12 +145,9 @@ namespace UnityEngine
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
 
 		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public T GetComponentInChildren<T>() where T : Component { return gameObject.GetComponentInChildren<T>(); }
-		public void SendMessage(string methodName, object value = null) { gameObject.SendMessage(methodName, value); }
 	}
 
 	public class Behaviour : Component
@@ -176,7 +171,7 @@ namespace UnityEngine
 		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 	}
 
-	public enum Space { World, Self }
+	public enum Space { Self }
 
 	public class Transform : Component
 	{
@@ -228,8 +223,7 @@ namespace UnityEngine
 
 		public void Rotate(Vector3 axis, float angle, Space relativeTo)
 		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			rotation = relativeTo == Space.Self ? rotation * q : q * rotation;
+			rotation = rotation * Quaternion.AngleAxis(angle, axis);
 		}
 	}
 

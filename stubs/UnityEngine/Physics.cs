@@ -6,7 +6,7 @@ namespace UnityEngine
 {
 	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
 
-	public enum RigidbodyConstraints { None = 0, FreezeRotation = 112, FreezeAll = 126 }
+	public enum RigidbodyConstraints { FreezeRotation = 112 }
 
 	public static class Physics
 	{
@@ -23,8 +23,6 @@ namespace UnityEngine
 			float distance = ray.origin.y / -ray.direction.y;
 			if (distance > maxDistance) return false;
 			hitInfo.point = ray.origin + ray.direction * distance;
-			hitInfo.normal = Vector3.up;
-			hitInfo.distance = distance;
 			return true;
 		}
 		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance)
@@ -69,8 +67,8 @@ namespace UnityEngine
 					}
 					else
 					{
-						a.gameObject.SendMessage("OnCollisionEnter", new Collision(c, a));
-						c.gameObject.SendMessage("OnCollisionEnter", new Collision(a, c));
+						a.gameObject.SendMessage("OnCollisionEnter", new Collision(c));
+						c.gameObject.SendMessage("OnCollisionEnter", new Collision(a));
 					}
 				}
 			}
@@ -101,14 +99,10 @@ namespace UnityEngine
 	{
 		public Collider collider { get; private set; }
 		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
-		public Vector3 relativeVelocity { get; private set; }
 
-		internal Collision(Collider other, Collider self)
+		internal Collision(Collider other)
 		{
 			collider = other;
-			Rigidbody a = other.rigidbody, b = self.rigidbody;
-			relativeVelocity = (a != null ? a.velocity : Vector3.zero) - (b != null ? b.velocity : Vector3.zero);
 		}
 	}
 
