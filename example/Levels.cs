@@ -46,6 +46,14 @@ public static class Levels
 		return label;
 	}
 
+	static TaskListItem TaskItem(string name, GameObject parent)
+	{
+		UILabel label = Label(name, parent, string.Empty);
+		TaskListItem item = label.gameObject.AddComponent<TaskListItem>();
+		item.label = label;
+		return item;
+	}
+
 	static UIButton Button(string name, GameObject parent, params Action[] onClick)
 	{
 		UIButton button = Obj(name, parent).AddComponent<UIButton>();
@@ -263,8 +271,7 @@ public static class Levels
 		game.missionListUI.taskItems = new TaskListItem[3];
 		for (int i = 0; i < 3; i++)
 		{
-			game.missionListUI.taskItems[i] = Obj("Task" + (i + 1), game.missionListUI.gameObject).AddComponent<TaskListItem>();
-			game.missionListUI.taskItems[i].label = game.missionListUI.taskItems[i].gameObject.AddComponent<UILabel>();
+			game.missionListUI.taskItems[i] = TaskItem("Task" + (i + 1), game.missionListUI.gameObject);
 		}
 		Button("StartButton", game.missionListUI.gameObject, game.OnMissionStart);
 
@@ -272,8 +279,7 @@ public static class Levels
 		game.taskProgressUI.showTween = game.taskProgressUI.gameObject.AddComponent<TweenPosition>();
 		game.taskProgressUI.showTween.from = new Vector3(0, 300, 0);
 		game.taskProgressUI.showTween.to = new Vector3(0, 200, 0);
-		game.taskProgressUI.taskItem = Obj("TaskItem", game.taskProgressUI.gameObject).AddComponent<TaskListItem>();
-		game.taskProgressUI.taskItem.label = game.taskProgressUI.taskItem.gameObject.AddComponent<UILabel>();
+		game.taskProgressUI.taskItem = TaskItem("TaskItem", game.taskProgressUI.gameObject);
 		game.taskProgressUI.taskProgress = Obj("TaskProgressBar", game.taskProgressUI.gameObject).AddComponent<UISlider>();
 		game.taskProgressUI.progressCaption = Label("TaskCaption", game.taskProgressUI.gameObject, string.Empty);
 		game.taskProgressUI.completeSound = Sound("Task Complete", 1);
