@@ -84,7 +84,7 @@ public class AlienPlayerController : MonoBehaviour
 
 
 
-	private void PlayStateAnimation(BehaviourPattern newPattern, float speedIncrease = 0)
+	private void PlayStateAnimation(BehaviourPattern newPattern, float speedIncrease = 0, bool sameState = false)
 	{
 		// With nothing configured, any running animation is stopped rather than leaving the
 		// previous one playing.
@@ -115,9 +115,15 @@ public class AlienPlayerController : MonoBehaviour
 		}
 
 		// A random clip from the matching entry; clips must not be empty or the index is out of
-		// range.
-		AnimationClip c = anim.clips[UnityEngine.Random.Range(0, anim.clips.Length)];
-		animation.CrossFade(c.name, animationFading);
+		// range. A state that goes on while its clip plays keeps that clip and plays no one-shot
+		// sound again.
+		AnimationClip c = sameState ? Array.Find(anim.clips, clip => animation.IsPlaying(clip.name)) : null;
+		bool goesOn = c != null;
+		if(!goesOn)
+		{
+			c = anim.clips[UnityEngine.Random.Range(0, anim.clips.Length)];
+			animation.CrossFade(c.name, animationFading);
+		}
 		// Speed is the entry speed plus the extra given, e.g. 1 + 0.5 * 3 = 2.5 when walking at
 		// input 0.5.
 		animation[c.name].speed = anim.speed + speedIncrease;
@@ -129,21 +135,21 @@ public class AlienPlayerController : MonoBehaviour
 			if(anim.loopSound)
 			{
 				AudioClip ac = anim.sounds[0];
-				// A looping sound is only started while the source is silent, so it is not
-				// restarted every frame while walking.
-				if(audio.clip != ac && !audio.isPlaying)
+				// A looping sound replaces another loop or starts once the source is silent, so a
+				// voice line is not cut and the same loop is not restarted.
+				if(audio.clip != ac && (audio.loop || !audio.isPlaying))
 				{
 					audio.clip = ac;
 					audio.loop = true;
 					audio.Play();
 				}
 			}
-			else
+			else if(!goesOn)
 			{
 				AudioSource.PlayClipAtPoint(anim.sounds[UnityEngine.Random.Range(0, anim.sounds.Length)], transform.position);
 			}
 		}
-		else
+		else if(audio.loop)
 		{
 			// A state without sounds silences any loop left over from the previous state.
 			audio.Stop();
@@ -214,8 +220,9 @@ public class AlienPlayerController : MonoBehaviour
 	{
 		if(IsOnGround())
 		{
+			bool idle = pattern == BehaviourPattern.Idle;
 			pattern = BehaviourPattern.Idle;
-			PlayStateAnimation(BehaviourPattern.Idle);
+			PlayStateAnimation(BehaviourPattern.Idle, 0, idle);
 		}
 		else
 		{
@@ -226,8 +233,9 @@ public class AlienPlayerController : MonoBehaviour
 
 	void DoWalk(float speedIncrease = 0)
 	{
+		bool walking = pattern == BehaviourPattern.Walk;
 		pattern = BehaviourPattern.Walk;
-		PlayStateAnimation(BehaviourPattern.Walk, speedIncrease);
+		PlayStateAnimation(BehaviourPattern.Walk, speedIncrease, walking);
 	}
 
 	void DoLand()

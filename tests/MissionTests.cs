@@ -82,7 +82,7 @@ public class MissionTests
 		using (TestHost host = new TestHost())
 		{
 			host.Play("Female", "Map11");
-			Random.seed = 2;
+			Random.seed = 1;
 			host.Run("send POD OnDoorOpened", "click StartButton", "wait 2");
 
 			Vector3 start = player.transform.position;
@@ -112,6 +112,31 @@ public class MissionTests
 			Assert.True(player.transform.forward.x < -0.99f);
 			host.Run("joystick 0 1", "wait 0.7", "joystick end");
 			Assert.Equal(15, player.health);
+			Assert.Equal("Female Powerup", player.audio.playingClip.name);
+		}
+	}
+
+	[Fact]
+	public void StateSoundsFollowTheStatePlayOnceOnEntryAndLeaveVoiceLinesWhole()
+	{
+		using (TestHost host = new TestHost())
+		{
+			host.Play("Female", "Map11");
+			Random.seed = 1;
+			host.Run("send POD OnDoorOpened", "click StartButton", "wait 2.5");
+			Assert.Equal("Breathing", player.audio.playingClip.name);
+			host.Run("joystick -1 0", "wait 0.3");
+			Assert.Equal("Footsteps", player.audio.playingClip.name);
+
+			AlienPlayerController.StateAnimation[] states = player.GetComponent<AlienPlayerController>().animations;
+			System.Array.Find(states, state => state.pattern == AlienPlayerController.BehaviourPattern.Walk).loopSound = false;
+			host.Run("joystick end", "wait 0.1", "joystick -1 0", "wait 0.3", "joystick end");
+			Assert.Single(TestHost.Objects(go => go.name == "One shot audio" && go.GetComponent<AudioSource>().clip.name == "Footsteps"));
+
+			System.Array.Find(states, state => state.pattern == AlienPlayerController.BehaviourPattern.Idle).sounds = new AudioClip[0];
+			host.Run("wait 0.1");
+			TestHost.Capture(() => player.Heal(1));
+			host.Run("wait 0.5");
 			Assert.Equal("Female Powerup", player.audio.playingClip.name);
 		}
 	}
