@@ -78,6 +78,7 @@ public class WaveSpawner : ZombieSpawner {
 			Spawn();
 
 		waveIndex ++;
+		lastWaveTime = Time.time;
 	}
 
 	public void KillWave()

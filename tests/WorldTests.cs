@@ -114,6 +114,11 @@ public class WorldTests
 
 			Assert.Contains("WaveSpawner > despawn 8 enemies by timeout", Survive(host, 21, () => { }));
 			Assert.Empty(Tagged("Enemy"));
+
+			WaveSpawner waves = GameObject.Find("WaveSpawner").GetComponent<WaveSpawner>();
+			TestHost.Capture(() => { waves.KillWave(); waves.SpawnWave(); });
+			Assert.DoesNotContain("by timeout", Survive(host, 2, () => { }));
+			Assert.Equal(11, Tagged("Enemy").Count);
 		}
 	}
 
