@@ -71,6 +71,7 @@ public class LeaderboardManager : MonoBehaviour {
 					if (processScore < finalScore){
 						Debug.Log ("LeaderboardManager > report new highscore: " + finalScore);
 						PlayerPrefsExt.SetInt(binder.linkedPrefKey, finalScore);
+						Social.ReportScore(finalScore, binder.leaderboardId, DidReportedScore);
 					} else {
 						Debug.Log ("LeaderboardManager > already have highscore of " + processScore);
 					}

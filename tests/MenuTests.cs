@@ -259,7 +259,9 @@ public class ChainSoundStoreTests
 			}
 			host.HoldOff(1);
 			TestHost.Capture(() => GameRoot.Game.ApplyDamage(Vector3.zero, GameManager.DamageType.Bite, 100));
-			Assert.Contains("EndGameUI > show result: FreePlay, score: " + score, host.Run("wait 0.1"));
+			string end = host.Run("wait 0.1");
+			Assert.Contains("EndGameUI > show result: FreePlay, score: " + score, end);
+			Assert.Contains("LeaderboardManager > score report", end);
 
 			host.Start();
 			host.Play("Veteran", "FreePlay1");

@@ -150,7 +150,7 @@ namespace UnityEngine
 		public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
 	}
 
-	/// <summary>Sign-in stand-in: there is no game service here, so signing in always fails.</summary>
+	/// <summary>Sign-in stand-in: there is no game service here, so signing in and reporting a score always fail.</summary>
 	public static class Social
 	{
 		class LocalUser : ILocalUser
@@ -164,6 +164,7 @@ namespace UnityEngine
 		static readonly ILocalUser user = new LocalUser();
 		public static ILocalUser localUser { get { return user; } }
 		public static void ShowLeaderboardUI() { Debug.Log("Social > show leaderboard UI"); }
+		public static void ReportScore(long score, string board, Action<bool> callback) { callback(false); }
 	}
 }
 
