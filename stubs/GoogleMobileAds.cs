@@ -1,5 +1,5 @@
 // Ads stand-in for Google Mobile Ads: an ad loads at once, and showing it writes to the log and
-// closes it.
+// closes it. Only a test's own call may leave the network without ads, so that loads fail.
 using System;
 using UnityEngine;
 
@@ -13,18 +13,29 @@ namespace GoogleMobileAds.Api
 		}
 	}
 
+	public class AdFailedToLoadEventArgs : EventArgs
+	{
+	}
+
 	public class InterstitialAd
 	{
+		public static bool noFill;
 		readonly string adUnitId;
 		bool loaded;
 
 		public event EventHandler<EventArgs> AdLoaded;
+		public event EventHandler<AdFailedToLoadEventArgs> AdFailedToLoad;
 		public event EventHandler<EventArgs> AdClosed;
 
 		public InterstitialAd(string adUnitId) { this.adUnitId = adUnitId; }
 
 		public void LoadAd(AdRequest request)
 		{
+			if (noFill)
+			{
+				if (AdFailedToLoad != null) AdFailedToLoad(this, new AdFailedToLoadEventArgs());
+				return;
+			}
 			loaded = true;
 			if (AdLoaded != null) AdLoaded(this, EventArgs.Empty);
 		}

@@ -234,7 +234,9 @@ public class ChainSoundStoreTests
 	{
 		using (TestHost host = new TestHost())
 		{
+			GoogleMobileAds.Api.InterstitialAd.noFill = true;
 			Assert.Contains("AdHandlerAndroid > ShowMissionStartAds", host.Play("Female", "Map11"));
+			GoogleMobileAds.Api.InterstitialAd.noFill = false;
 			string end = host.Run("wait 211");
 			Assert.Contains("AdHandlerAndroid > ShowMissionEndAds", end);
 			Assert.Contains("InterstitialAd > show", end);

@@ -35,6 +35,7 @@ public class TestHost : IDisposable
 		typeof(PlayerPrefsExt).GetField("onPrefChanged", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		StoreItem.Rocket.isBought = false;
 		StoreItem.Unlockable_MachineGun.isBought = false;
+		GoogleMobileAds.Api.InterstitialAd.noFill = false;
 	}
 
 	public string Run(params string[] lines)

@@ -34,7 +34,14 @@ namespace Scripts.Ads
 			// Handlers are attached after LoadAd, so they only react to load or close events
 			// raised after this point.
 			interstitial.AdLoaded += HandleAdLoaded;
+			interstitial.AdFailedToLoad += HandleAdFailedToLoad;
 			interstitial.AdClosed += HandleAdClosed;
+		}
+
+		void HandleAdFailedToLoad(object sender, AdFailedToLoadEventArgs args)
+		{
+			// The next show request asks for an ad again.
+			reloadAd = true;
 		}
 
 		void HandleAdLoaded(object sender, System.EventArgs args)
@@ -71,6 +78,11 @@ namespace Scripts.Ads
 			else
 			{
 				showInterstitalLater = true;
+				if (reloadAd)
+				{
+					reloadAd = false;
+					interstitial.LoadAd(new AdRequest.Builder().Build());
+				}
 			}
 		}
 
