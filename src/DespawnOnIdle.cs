@@ -13,7 +13,7 @@ public class DespawnOnIdle : MonoBehaviour
 
 	private bool allowInteraction;
 	private Vector3 lastPosition;
-	private int calculationAmount;
+	private int calculationAmount = MeasuresTillSleep;
 	private float despawnTimeCheck;
 
 	// Use this for initialization
@@ -36,8 +36,7 @@ public class DespawnOnIdle : MonoBehaviour
 				calculationAmount = MeasuresTillSleep;
 			}
 
-			// The counter starts at 0, so a still object first falls below zero here. The
-			// countdown then only starts after the object moves once.
+			// The counter counts the still frames down; any movement starts it again.
 			if (calculationAmount == 0)
 			{
 				allowInteraction = true;

@@ -25,8 +25,9 @@ public class MenuState : StateBase
 		
 		Debug.Log( "MenuState > enter" );
 
-		// The history is rebuilt on each entry to the menu.
+		// The history and the current screen are reset on each entry to the menu.
 		history = new Stack<GameObject>();
+		currentScreen = null;
 		
 		titleScreen.SetActive( false );
 		charScreen.SetActive( false );

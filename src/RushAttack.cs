@@ -29,7 +29,7 @@ public class RushAttack : MeleeWeapon
 			// Moves the transform directly at rushSpeed units per second, bypassing physics.
 			selfTransform.position += moveVector.normalized * rushSpeed * Time.deltaTime;
 
-			selfTransform.LookAt(new Vector3(playerPosition.x, transform.position.y, playerPosition.z), Vector3.up);
+			selfTransform.LookAt(new Vector3(playerPosition.x, selfTransform.position.y, playerPosition.z), Vector3.up);
 
 			if(Time.time - lastUseTime >= rushTime)
 			{

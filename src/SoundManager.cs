@@ -63,6 +63,9 @@ public class SoundManager : MonoBehaviour {
 		if (!isMusicOn){
 			StopMusic();
 		}
+		else if (audio.clip == null){
+			PlayMusic(currentMusicTrack);
+		}
 	}
 
 	void OnLevelWasLoaded (int level)

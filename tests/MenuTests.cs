@@ -162,7 +162,8 @@ public class ChainSoundStoreTests
 			Assert.DoesNotContain("plays \"Menu Theme\"", host.Run("click MusicButton", "look"));
 
 			Assert.Contains("SoundManager > music is False", host.Start());
-			Assert.DoesNotContain("GameRoot (0.0, 0.0, 0.0) plays", host.Run("wait 4", "click MusicButton", "look"));
+			Assert.DoesNotContain("GameRoot (0.0, 0.0, 0.0) plays", host.Run("wait 4", "look"));
+			Assert.Contains("GameRoot (0.0, 0.0, 0.0) plays \"Menu Theme\"", host.Run("click MusicButton", "look"));
 			host.Play("Female", "Map11");
 			Assert.Contains("GameRoot (0.0, 0.0, 0.0) plays \"Battle Theme", host.Run("look"));
 		}
