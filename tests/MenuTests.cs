@@ -45,7 +45,7 @@ public class MenuTests
 	}
 }
 
-public class MenuJobTests
+public class BootAndMenuTests
 {
 	[Fact]
 	public void BootShowsTheStartupAdAfterThreeSecondsRestoresPurchasesAndFailsSignIn()
