@@ -78,7 +78,7 @@ public class ZombieSpawner : MonoBehaviour {
 
 	/// <summary>
 	/// Picks a point between spawnDistanceMin and spawnDistanceMax from the center at a random
-	/// angle; 0.0174532924 converts degrees to radians.
+	/// angle.
 	/// </summary>
 	protected void Spawn()
 	{	
@@ -88,7 +88,7 @@ public class ZombieSpawner : MonoBehaviour {
 		float distance = Random.Range(spawnDistance.min, spawnDistance.max);
 
 		// Random position of a circle around the spawn center
-		Vector3 spawnPos = new Vector3(Mathf.Cos(angle * 0.0174532924f) * distance, 0, Mathf.Sin(angle * 0.0174532924f) * distance);
+		Vector3 spawnPos = new Vector3(Mathf.Cos(angle * Mathf.Deg2Rad) * distance, 0, Mathf.Sin(angle * Mathf.Deg2Rad) * distance);
 
 		// Go to the spawn center
 		spawnPos += spawnCenter.position;
@@ -142,7 +142,7 @@ public class ZombieSpawner : MonoBehaviour {
 	// Despawn far away zombies
 	private void Despawn()
 	{		
-		Vector3 spawnPos = spawnCenter.position;
+		Vector3 centerPos = spawnCenter.position;
 
 		List<GameObject> despawnList = new List<GameObject>();
 		
@@ -150,7 +150,7 @@ public class ZombieSpawner : MonoBehaviour {
 		{
 			GameObject zombie = zombies[i];
 			
-			if(Random.value < despawnProbability && (Vector3.Distance(spawnPos, zombie.transform.position) >= despawnDistance))
+			if(Random.value < despawnProbability && (Vector3.Distance(centerPos, zombie.transform.position) >= despawnDistance))
 			{
 				despawnList.Add(zombie);
 			}
