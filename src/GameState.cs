@@ -412,7 +412,7 @@ public class GameState : StateBase
 		{
 			Player player = GameRoot.Game.player;
 			// Health 30 of 120 gives 0.25.
-			return (float)player.health / (float)player.maxHealth;
+			return (float)player.health / player.maxHealth;
 		}
 		set{}
 	}
@@ -422,7 +422,7 @@ public class GameState : StateBase
 		get
 		{
 			Player player = GameRoot.Game.player;
-			return (float)player.ammo / (float)player.maxAmmo;
+			return (float)player.ammo / player.maxAmmo;
 		}
 		set{}
 	}

@@ -128,8 +128,7 @@ public class QueenAI : MonoBehaviour
 		{
 			transform.LookAt (new Vector3 (playerPosition.x, transform.position.y, playerPosition.z), Vector3.up);
 
-			bool checkIsAttacking = false;
-			checkIsAttacking = animation.IsPlaying(currentAttack.animation.name);
+			bool checkIsAttacking = animation.IsPlaying(currentAttack.animation.name);
 
 			// The attack ends when its animation stops or its weapon stops, whichever comes first.
 			if(checkIsAttacking == false || currentAttack.weapon.continueAttack == false)

@@ -70,9 +70,7 @@ public class WaveSpawner : ZombieSpawner {
 	{
 		// With start 5 and increase 3, waves are 5, 8, 11...; Spawn may place fewer if raycasts
 		// miss, so waveSize can exceed the real count.
-		int waveSize = Mathf.Min(waveStartSize + waveIncreaseAmount*waveIndex, maxZombieAmount);
-
-		this.waveSize = waveSize;
+		waveSize = Mathf.Min(waveStartSize + waveIncreaseAmount*waveIndex, maxZombieAmount);
 
 		for(int i = 0; i < waveSize; i++)
 			Spawn();
@@ -101,7 +99,7 @@ public class WaveSpawner : ZombieSpawner {
 			}
 			else
 			{
-				return 1 - (float)spawnTotal/(float)waveSize;
+				return 1 - (float)spawnTotal/waveSize;
 			}
 		}
 	}

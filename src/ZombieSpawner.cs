@@ -156,9 +156,7 @@ public class ZombieSpawner : MonoBehaviour {
 			}
 		}
 
-		int despawnCount = despawnList.Count;
-
-		for(int i =0 ; i < despawnCount; i++)
+		for(int i =0 ; i < despawnList.Count; i++)
 		{
 			DespawnSingle(despawnList[i]);
 		}
