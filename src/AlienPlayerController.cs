@@ -271,9 +271,9 @@ public class AlienPlayerController : MonoBehaviour
 
 		if(isOnGroundTemp == IsOnGroundState.Unchecked)
 		{
-			Ray DualRay = (new Ray(transform.position + Vector3.up * 0.5f , Vector3.down));			
+			Ray groundRay = new Ray(transform.position + Vector3.up * 0.5f , Vector3.down);			
 			RaycastHit hitInfo;		
-			if (Physics.Raycast(DualRay, out hitInfo, 10f, groundLayers))
+			if (Physics.Raycast(groundRay, out hitInfo, 10f, groundLayers))
 			{				
 				// A hit farther than 0.2 leaves the cache Unchecked, so the raycast is repeated on
 				// the next call in the same frame.

@@ -67,20 +67,20 @@ public class LeaderboardManager : MonoBehaviour {
 			
 			foreach (PlayerHighscoreBinding binder in highscoreBinding) {
 				if (binder.playerType == charType){
-					int processScore = PlayerPrefsExt.GetInt(binder.linkedPrefKey, 0);
-					if (processScore < finalScore){
+					int bestScore = PlayerPrefsExt.GetInt(binder.linkedPrefKey, 0);
+					if (bestScore < finalScore){
 						Debug.Log ("LeaderboardManager > report new highscore: " + finalScore);
 						PlayerPrefsExt.SetInt(binder.linkedPrefKey, finalScore);
 						Social.ReportScore(finalScore, binder.leaderboardId, DidReportedScore);
 					} else {
-						Debug.Log ("LeaderboardManager > already have highscore of " + processScore);
+						Debug.Log ("LeaderboardManager > already have highscore of " + bestScore);
 					}
 					
 					//save per map highscore
 					foreach (MissionHighscoreBinding missionBinder in binder.missionScores){
 						if (missionBinder.mapType == mapType){
-							int newScore = PlayerPrefsExt.GetInt(missionBinder.prefKey, 0);
-							if (newScore < finalScore){
+							int bestMapScore = PlayerPrefsExt.GetInt(missionBinder.prefKey, 0);
+							if (bestMapScore < finalScore){
 								Debug.Log ("LeaderboardManager > save score " + finalScore + " to " + missionBinder.prefKey);
 								PlayerPrefsExt.SetInt(missionBinder.prefKey, finalScore);
 							}

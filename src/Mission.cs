@@ -37,16 +37,16 @@ public class Mission : MonoBehaviour {
 	public virtual bool UpdateMission(){
 		
 		bool iscomplete = true;
-		bool disabledAsSpare = false;
+		bool podEntered = false;
 		
 		foreach (Task task in tasks){
 			iscomplete &= task.complete;
 			if (task.taskType == Task.TaskType.POD && task.complete){
-				disabledAsSpare = true;
+				podEntered = true;
 			}
 		}
 		
-		if (iscomplete || disabledAsSpare){
+		if (iscomplete || podEntered){
 			return true;
 		}
 		
@@ -109,12 +109,12 @@ public class Mission : MonoBehaviour {
 	public void CheckLocked(){
 		isLocked = true;
 		
-		Mission prevMIssion = GameRoot.Game.FindMissionWithKey(linkedMissionKey);
-		if (prevMIssion == null){
+		Mission prevMission = GameRoot.Game.FindMissionWithKey(linkedMissionKey);
+		if (prevMission == null){
 			isLocked = false;
 		}
 		else {
-			if (prevMIssion.score > 0){
+			if (prevMission.score > 0){
 				isLocked = false;
 			}
 		}
